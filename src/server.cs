@@ -29,7 +29,7 @@ namespace NetLibrary
 			Client c;
 			lock (hst) 
 			{
-				foreach (System.Collections.DictionaryEntry de in hst) 
+				foreach (System.Collections.DictionaryEntry de in new System.Collections.Hashtable(hst)) 
 				{
 					c = ( Client ) de.Value;
 					try 
@@ -41,9 +41,7 @@ namespace NetLibrary
 					catch 
 					{
 				        // leave in exception handler to prevent uncaught exception
-						hst.Remove(c.guid);
-						// Removing from hst invalidates the enumerator, so the loop must end here.
-						break;
+						hst.Remove(de.Key);
 					}
 				}
 			}

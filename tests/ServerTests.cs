@@ -59,4 +59,17 @@ public class ServerTests
         RegisterGoneClient();
         Assert.Equal(new[] { "live" }, Names());
     }
+
+    [Fact]
+    public void DeliversPastAGoneClientAndDropsIt()
+    {
+        RegisterGoneClient();
+        var live = new Client(server, "live", new DeadTime(1, 2), Guid.NewGuid());
+        int got = 0;
+        live.RecieveMachineData += d => got++;
+
+        server.SendMachineData(new MachineData("arm", false, live.guid, new DeadTime(9, 5)));
+        Assert.Equal(1, got);
+        Assert.Equal(new[] { "live" }, Names());
+    }
 }
