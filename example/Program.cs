@@ -32,7 +32,7 @@ class Program
             Console.WriteLine("Update: " + data.Name + (data.isDead ? " dead" : " alive") + ", TTL " + data.TTL);
             received.Set();
         };
-        server.SendMachineData(new MachineData(args[1], false, client.guid, new DeadTime(9, 5)));
+        server.SendMachineData(new MachineData(args[1], false, client.guid, client.TTL));
         if (!received.WaitOne(5000))
             Console.WriteLine("No update received.");
         foreach (Client registered in server.GetAllClients())
