@@ -38,9 +38,10 @@ namespace NetLibrary
         public void GetMachineData(MachineData data)
         {
             // With no subscribers the update is dropped.
-            if(RecieveMachineDataInternal != null)
+            RecieveMachineDataHandler handler = RecieveMachineDataInternal;
+            if(handler != null)
             {
-                RecieveMachineDataInternal(data);
+                handler(data);
             }
         }
 
